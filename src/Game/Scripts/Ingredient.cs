@@ -1,0 +1,46 @@
+using UnityEngine;
+
+namespace Game.Scripts
+{
+    /// <summary>
+    /// The difficulty is used to filter recipes, and the Recipe list order is the order the player
+    /// must catch ingredients in.
+    /// </summary>
+    [CreateAssetMenu(fileName = "BurgerRecipe", menuName = "Game/Burger Recipe")]
+    public class BurgerRecipe : ScriptableObject
+    {
+        public Difficulties difficulties;
+        public System.Collections.Generic.List<IngredientStructure> Recipe = new System.Collections.Generic.List<IngredientStructure>();
+    }
+
+    [System.Serializable]
+    public class IngredientPrefabEntry
+    {
+        public BurgerIngredientType Type;
+        public GameObject Prefab;
+        public Sprite Icon;
+    }
+
+    [CreateAssetMenu(fileName = "IngredientPrefabDatabase", menuName = "Game/Ingredient Prefab Database")]
+    public class BurgerRecipesDatabase : ScriptableObject
+    {
+        /// <summary>
+        /// The field name is kept as it stands; other code reads this list directly.
+        /// </summary>
+        public System.Collections.Generic.List<BurgerRecipe> _recipes = new System.Collections.Generic.List<BurgerRecipe>();
+    }
+
+    [CreateAssetMenu(fileName = "Ingredients DataBase", menuName = "Game/Ingredient DataBase")]
+    public class IngredientsDataBase : ScriptableObject
+    {
+        public System.Collections.Generic.List<IngredientStructure> Ingredients;
+    }
+
+    [CreateAssetMenu(fileName = "Ingredient", menuName = "Game/Ingredient")]
+    public class IngredientStructure : ScriptableObject
+    {
+
+        public IngredientPrefabEntry Ingredients;
+    }
+
+}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Scripts.GameplayPlayerPrefs;
 using Game.Scripts.ScoreSystem;
 
 namespace Game.Scripts

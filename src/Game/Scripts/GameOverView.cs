@@ -1,6 +1,4 @@
-using DefaultNamespace;
 using UnityEngine;
-using Game.Scripts.GameplayPlayerPrefs;
 using Game.Scripts.ScoreSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -52,8 +52,7 @@ public class PauseMenu : MonoBehaviour
 	public void GoToMainMenu()
 	{
 		AudioManager.Instance.PlaySFX(_continueClip);
-		// Time.timeScale is not reset here, so a load made while paused starts the scene at zero
-		// time scale.
+		Time.timeScale = 1f;
 		SceneManager.LoadScene(0);
 	}
 

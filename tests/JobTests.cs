@@ -298,6 +298,50 @@ public class JobTests
         return printed;
     }
 
+    [Fact]
+    public void EscapePausesAndThePauseScreenWorks()
+    {
+        var run = Run.Game();
+        var paused = run.Do("key escape", "show");
+        Assert.Contains("PauseScreen", paused);
+        Assert.Contains("Cursor visible, None", paused);
+        Assert.Contains("time scale 0", paused);
+        Assert.Equal(Line(paused, "TimerLabel"), Line(run.Do("wait 1", "show"), "TimerLabel"));
+
+        var resumed = run.Do("key escape", "show");
+        Assert.DoesNotContain("PauseScreen", resumed);
+        Assert.Contains("Cursor hidden, Locked", resumed);
+        Assert.Contains("time scale 1", resumed);
+        Assert.Contains("time scale 1", run.Do("key escape", "click Resume", "show"));
+
+        Assert.Contains("Scene 0:", run.Do("key escape", "click PauseMainMenu", "show"));
+        Assert.Contains("Spawner started", run.Do("wait 0.05", "click Play", "wait 3.1"));
+        run.Do("key escape", "click PauseExit");
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void ScoreCallsKeepTheScoreTheBestAndItsSave()
+    {
+        var run = Run.Game();
+        Game.Scripts.Score.IScoreManager score = Run.Find<Game.Scripts.ScoreSystem.ScoreManager>();
+        Game.Scripts.ScoreSystem.IScoreSaveService save = new Game.Scripts.ScoreSystem.PlayerPrefsScoreSave();
+        score.AddScore(100);
+        Assert.Equal((100, 100, 100), (score.CurrentScore, score.BestScore, save.LoadBestScore()));
+        Assert.True(score.SpendScore(30));
+        Assert.Equal((70, 100), (score.CurrentScore, score.BestScore));
+        score.SetScore(500);
+        Assert.Equal((500, 500, 500), (score.CurrentScore, score.BestScore, save.LoadBestScore()));
+        score.ResetScore();
+        Assert.Equal((0, 500), (score.CurrentScore, score.BestScore));
+        var shown = run.Do("show");
+        Assert.Contains("\"Score: 0\"", shown);
+        Assert.Contains("\"Best: 500\"", shown);
+
+        save.SaveBestScore(7);
+        Assert.Equal(7, save.LoadBestScore());
+    }
+
     private static System.Collections.Generic.IEnumerable<Ingredient> Falling() =>
         Engine.Roots(false).Select(root => root.GetComponent<Ingredient>()).Where(piece => piece != null && !piece.IsStacked);
 

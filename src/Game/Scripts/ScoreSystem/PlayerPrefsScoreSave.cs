@@ -5,7 +5,7 @@ namespace Game.Scripts.ScoreSystem
     /// <summary>
     /// Stores the best score under one PlayerPrefs key; 0 is returned when nothing is saved.
     /// </summary>
-    public class PlayerPrefsScoreSave
+    public class PlayerPrefsScoreSave : IScoreSaveService
     {
         private const string BestScoreKey = "BestScore";
 

@@ -175,7 +175,7 @@ public class JobTests
         {
             if (printed.Contains("Spawned"))
             {
-                watched = Falling().OrderByDescending(piece => piece.transform.position.y).First();
+                watched = Run.Falling().OrderByDescending(piece => piece.transform.position.y).First();
                 points.Add(watched.transform.position.x);
             }
             return points.Count == 8;
@@ -341,9 +341,6 @@ public class JobTests
         save.SaveBestScore(7);
         Assert.Equal(7, save.LoadBestScore());
     }
-
-    private static System.Collections.Generic.IEnumerable<Ingredient> Falling() =>
-        Engine.Roots(false).Select(root => root.GetComponent<Ingredient>()).Where(piece => piece != null && !piece.IsStacked);
 
     private static string Line(string printed, string start) =>
         printed.Split('\n').First(line => line.TrimStart().StartsWith(start));

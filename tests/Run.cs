@@ -72,9 +72,21 @@ public sealed class Run
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
     /// <summary>
+    /// Sets a serialized field of a script in the scene, as editing the scene would.
+    /// </summary>
+    public static void Set(object script, string field, object value) =>
+        script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(script, value);
+
+    /// <summary>
     /// The first object of that name in the open scene.
     /// </summary>
     public static Transform Part(string name) => Engine.Roots(false).SelectMany(root => Tree(root.transform)).First(part => part.name == name);
+
+    /// <summary>
+    /// The pieces that fall, not yet stacked.
+    /// </summary>
+    public static IEnumerable<Ingredient> Falling() =>
+        Engine.Roots(false).Select(root => root.GetComponent<Ingredient>()).Where(piece => piece != null && !piece.IsStacked);
 
     private static IEnumerable<Transform> Tree(Transform part) =>
         new[] { part }.Concat(Enumerable.Range(0, part.childCount).SelectMany(i => Tree(part.GetChild(i))));
@@ -95,8 +107,7 @@ public sealed class Run
         var done = false;
         for (var frame = 0; frame < 180 * 60 && !done; frame++)
         {
-            var falling = Engine.Roots(false).Select(root => root.GetComponent<Ingredient>())
-                .Where(piece => piece != null && !piece.IsStacked && piece.transform.position.y > pan.position.y - 0.5f).ToList();
+            var falling = Falling().Where(piece => piece.transform.position.y > pan.position.y - 0.5f).ToList();
             bool Blocked(int column) => falling.Any(piece => !wanted(piece.IngredientSO.Ingredients.Type) && Column(piece.transform.position.x) == column);
             var next = falling.Where(piece => wanted(piece.IngredientSO.Ingredients.Type)).OrderBy(piece => piece.transform.position.y).FirstOrDefault();
             var here = Column(_aim);

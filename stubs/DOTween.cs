@@ -295,18 +295,10 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         public static Tween DOAnchorPos(this RectTransform target, Vector2 endValue, float duration) =>
-            DOTween.To(target, duration, _ =>
-            {
-                var from = target.anchoredPosition;
-                return t => target.anchoredPosition = from + (endValue - from) * t;
-            });
+            Move(target, duration, () => target.anchoredPosition, position => target.anchoredPosition = position, endValue);
 
         public static Tween DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
-            DOTween.To(target, duration, _ =>
-            {
-                var from = target.localPosition;
-                return t => target.localPosition = from + (endValue - from) * t;
-            });
+            Move(target, duration, () => target.localPosition, position => target.localPosition = position, endValue);
 
         /// <summary>
         /// Relative: the end is the start plus endValue. Speed-based: duration is units per second.
@@ -327,11 +319,7 @@ namespace DG.Tweening
             });
 
         public static Tween DOScale(this Transform target, float endValue, float duration) =>
-            DOTween.To(target, duration, _ =>
-            {
-                var from = target.localScale;
-                return t => target.localScale = from + (Vector3.one * endValue - from) * t;
-            });
+            Move(target, duration, () => target.localScale, scale => target.localScale = scale, Vector3.one * endValue);
 
         /// <summary>
         /// Turns each angle the short way round.
@@ -389,6 +377,13 @@ namespace DG.Tweening
             DOTween.Punch(target, duration, punch, vibrato, () => target.localEulerAngles, euler => target.localRotation = Quaternion.Euler(euler));
 
         public static void DOKill(this Component target, bool complete = false) => DOTween.Kill(target);
+
+        private static Tween Move(Transform target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 endValue) =>
+            DOTween.To(target, duration, _ =>
+            {
+                var from = get();
+                return t => set(from + (endValue - from) * t);
+            });
 
         private static float Shortest(float degrees) => ((degrees % 360f) + 540f) % 360f - 180f;
     }

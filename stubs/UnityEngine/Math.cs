@@ -125,7 +125,5 @@ namespace UnityEngine
 
         public static int Range(int minInclusive, int maxExclusive) =>
             maxExclusive <= minInclusive ? minInclusive : Source.Next(minInclusive, maxExclusive);
-
-        internal static float Value() => (float)Source.NextDouble();
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
         /// </summary>
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object obj) => !IsNull(obj);
         public override bool Equals(object other) => other is Object obj ? this == obj : other == null && IsNull(this);
         public override int GetHashCode() => base.GetHashCode();
         private static bool IsNull(Object obj) => ReferenceEquals(obj, null) || obj.destroyed;

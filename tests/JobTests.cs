@@ -90,13 +90,13 @@ public class JobTests
         Assert.Contains("Resolution [dropdown 1920x1080 of 5]", first);
         Assert.Contains("screen 1920x1080 fullscreen", first);
 
-        var chosen = run.Do("pick Resolution 1", "toggle Fullscreen on", "toggle Fullscreen off", "click Save", "show");
-        Assert.Contains("screen 1366x768 windowed", chosen);
+        var chosen = run.Do("pick Resolution 0", "toggle Fullscreen on", "toggle Fullscreen off", "click Save", "show");
+        Assert.Contains("screen 1280x720 windowed", chosen);
         Application.Quit();
 
         var next = Run.Menu(run.Prefs).Do("click Settings", "wait 1.6", "show");
-        Assert.Contains("Resolution [dropdown 1366x768 of 5]", next);
-        Assert.Contains("screen 1366x768 windowed", next);
+        Assert.Contains("Resolution [dropdown 1280x720 of 5]", next);
+        Assert.Contains("screen 1280x720 windowed", next);
     }
 
     [Fact]

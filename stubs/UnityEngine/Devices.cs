@@ -1,7 +1,8 @@
 // Stand-in for Unity's plain devices and components: Debug, PlayerPrefs, Screen, Cursor, the
 // attributes, sprites, 2D bodies and box colliders, Canvas and CanvasGroup, AudioSource and AudioMixer,
 // VideoPlayer. Nothing is drawn or heard: a sound that starts prints its clip's name, the video is a
-// blank clip of a set length, and the display is a stand-in with a fixed list of sizes.
+// blank clip of a set length, and the display is a stand-in with a fixed list of sizes that keeps its
+// size and mode between runs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,6 +43,7 @@ namespace UnityEngine
 
         public static void Save()
         {
+            Screen.Keep();
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             File.WriteAllLines(FilePath, Values.Select(pair =>
                 $"{pair.Key}\t{(pair.Value is int ? "int" : "float")}\t{Convert.ToString(pair.Value, CultureInfo.InvariantCulture)}"));
@@ -71,7 +73,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A stand-in display: a fixed list of sizes, 1920x1080 at start, windowed until told otherwise.
+    /// A stand-in display: a fixed list of sizes. Its size and mode are kept in PlayerPrefs when they are
+    /// written, and a start opens at what was kept, else at 1920x1080 windowed.
     /// </summary>
     public static class Screen
     {
@@ -91,7 +94,15 @@ namespace UnityEngine
             fullScreen = fullscreen;
         }
 
-        internal static void Reset() => SetResolution(Display[3].width, Display[3].height, false);
+        internal static void Reset() => SetResolution(PlayerPrefs.GetInt("Screen width", Display[3].width),
+            PlayerPrefs.GetInt("Screen height", Display[3].height), PlayerPrefs.GetInt("Screen fullScreen") == 1);
+
+        internal static void Keep()
+        {
+            PlayerPrefs.SetInt("Screen width", width);
+            PlayerPrefs.SetInt("Screen height", height);
+            PlayerPrefs.SetInt("Screen fullScreen", fullScreen ? 1 : 0);
+        }
     }
 
     public enum CursorLockMode

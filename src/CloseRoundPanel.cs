@@ -78,7 +78,6 @@ public class CloseRoundPanel: MonoBehaviour
 	private void OnEnable()
 	{
 		RoundCloser.OnRoundEnded += EndRoundPanel;
-		// There is no matching unsubscribe in OnDisable for this static event.
 		ScorePerRound.OnAverageGradeTooLow += DisableScript;
 	}
 
@@ -90,6 +89,7 @@ public class CloseRoundPanel: MonoBehaviour
 	private void OnDisable()
 	{
 		RoundCloser.OnRoundEnded -= EndRoundPanel;
+		ScorePerRound.OnAverageGradeTooLow -= DisableScript;
 	}
 
 	/// <summary>

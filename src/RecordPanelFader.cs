@@ -18,6 +18,8 @@ public class RecordPanelFader : MonoBehaviour
     [SerializeField] private float _unFadeInTime = 0.8f;
     [SerializeField] private float _contentScaleTime = 0.5f;
 
+    private Sequence _exitSequence;
+
     private void Awake()
     {
         // Starts hidden, fully transparent and at zero scale so the first open animates from
@@ -44,7 +46,8 @@ public class RecordPanelFader : MonoBehaviour
     {
         _recordCanvas.SetActive(true);
         // Stops any tweens left over from a previous open or close before starting new ones on the
-        // same targets.
+        // same targets; the close sequence is killed itself, as killing its targets misses it.
+        _exitSequence?.Kill();
         _panelImage.DOKill();
         _content.DOKill();
         _record.DOKill();
@@ -78,7 +81,7 @@ public class RecordPanelFader : MonoBehaviour
 
     private void ExitMenu()
     {
-        var seq = DOTween.Sequence();
+        var seq = _exitSequence = DOTween.Sequence();
         
         // Join on an empty sequence starts at time zero, so the content shrinks first, then fades,
         // then the backdrop fades.

@@ -231,7 +231,14 @@ public class JobTests
         var run = Run.Game();
         var recipe = Run.Find<CustomerOrchestrator>().CurrentBurgerRecipe.Recipe;
         var stack = Run.Find<BurgerStack>();
-        var printed = run.CatchRound(type => type == recipe[System.Math.Min(stack.CurrentIngredients, recipe.Count - 1)].Ingredients.Type);
+        bool Wanted(BurgerIngredientType type) => type == recipe[System.Math.Min(stack.CurrentIngredients, recipe.Count - 1)].Ingredients.Type;
+        // The pan swerves from under the first piece once it is inside the pan's column, and back.
+        var pan = Run.Find<PanMover>().transform;
+        run.Play(Wanted, _ => Run.Falling().Any(piece => Wanted(piece.IngredientSO.Ingredients.Type)
+            && System.Math.Abs(piece.transform.position.x - pan.position.x) < 0.5f && piece.transform.position.y < pan.position.y + 6.5f));
+        var swerve = pan.position.x > 0f ? -80 : 80;
+        run.Do($"mouse {swerve}", "wait 0.15", $"mouse {-swerve}");
+        var printed = run.CatchRound(Wanted);
         Assert.Contains($"Correct ingredients: {recipe.Count}/{recipe.Count}", printed);
         Assert.Contains("Round score: 250", printed);
         Assert.Contains("Round grade: 5", printed);
@@ -270,7 +277,7 @@ public class JobTests
         var run = Run.Game();
         var printed = ThreeRoundsOfTopBuns(run);
         Assert.Contains("Average for 3 rounds: 1", printed);
-        Assert.Equal(Difficulties.Hard, Run.Find<CustomerOrchestrator>().CurrentDifficulty);
+        Assert.Equal(Difficulties.Easy, Run.Find<CustomerOrchestrator>().CurrentDifficulty);
         var over = run.Do("wait 1.6", "show");
         Assert.Contains("GameOverScreen", over);
         Assert.Contains("EndRoundPanel at (0, -1080)", over);

@@ -37,9 +37,9 @@ public class RuleTests
             return customers.CurrentDifficulty;
         }
 
-        Assert.Equal(Difficulties.Easy, After(4, 3, 3));
-        Assert.Equal(Difficulties.Easy, After(3, 3));
-        Assert.Equal(Difficulties.Hard, After(2));
+        Assert.Equal(Difficulties.Hard, After(4, 3, 3));
+        Assert.Equal(Difficulties.Hard, After(3, 3));
+        Assert.Equal(Difficulties.Easy, After(2));
         Assert.Equal(Difficulties.Normal, After(3, 3, 3));
     }
 

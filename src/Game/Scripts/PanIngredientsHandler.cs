@@ -48,9 +48,11 @@ namespace Game.Scripts
                 return;
             }
             
-            // Order of arrival counts, and the same object can be added again if it re-enters the
-            // trigger.
-            _ingredientsOnPan.Add(ingredient);
+            // Order of arrival counts; a piece that re-enters the trigger keeps its first place.
+            if (!_ingredientsOnPan.Contains(ingredient))
+            {
+                _ingredientsOnPan.Add(ingredient);
+            }
         }
 
         private void OnRoundStarted()

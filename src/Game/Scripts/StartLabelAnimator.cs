@@ -25,6 +25,7 @@ namespace Game.Scripts
         private Vector2 _baseAnchoredPosition;
         private Vector3 _baseScale;
         private Quaternion _baseRotation;
+        private Sequence _sequence;
 
         private void Awake()
         {
@@ -40,8 +41,9 @@ namespace Game.Scripts
 
         public void Play(Action onComplete = null)
         {
-            // Killing earlier tweens on all three targets lets a replay restart cleanly instead of
-            // blending with an animation still running.
+            // Killing the earlier sequence and the tweens on all three targets lets a replay restart
+            // cleanly instead of blending with an animation still running.
+            _sequence?.Kill();
             _rectTransform.DOKill();
             _canvasGroup.DOKill();
             _startLabel.DOKill();
@@ -53,7 +55,7 @@ namespace Game.Scripts
             _startLabel.text = "START!!!";
             _startLabel.color = Color.white;
 
-            Sequence sequence = DOTween.Sequence();
+            Sequence sequence = _sequence = DOTween.Sequence();
 
             sequence.Append(_canvasGroup.DOFade(1f, _showDuration));
             sequence.Join(_rectTransform.DOScale(_targetScale, _showDuration).SetEase(Ease.OutBack));
@@ -81,6 +83,7 @@ namespace Game.Scripts
         
         public void HideInstant()
         {
+            _sequence?.Kill();
             _canvasGroup.alpha = 0f;
             _startLabel.color = Color.white;
             _rectTransform.anchoredPosition = _baseAnchoredPosition;

@@ -145,10 +145,10 @@ namespace Game.Scripts.ScoreSystem
 
         private Difficulties GetDifficultyByAverageGrade(float average)
         {
-            // A high average moves play to Easy, and every average below 3.8 gives Hard.
+            // A high average moves play to Hard, and every average below 3.8 gives Easy.
             if (average >= 4.3f && average <= 5f)
             {
-                return Difficulties.Easy;
+                return Difficulties.Hard;
             }
 
             if (average >= 3.8f && average < 4.3f)
@@ -158,10 +158,10 @@ namespace Game.Scripts.ScoreSystem
 
             if (average >= 1.5f)
             {
-                return Difficulties.Hard;
+                return Difficulties.Easy;
             }
 
-            return Difficulties.Hard;
+            return Difficulties.Easy;
         }
 
         private float CalculateAverageGrade()

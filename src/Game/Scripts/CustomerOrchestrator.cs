@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
+using Game.Scripts.ScoreSystem;
 
 namespace Game.Scripts
 {
@@ -53,13 +54,13 @@ namespace Game.Scripts
         private void OnEnable()
         {
             NewRoundStarter.OnRoundStarted += StartCustomers;
-            global::Game.Scripts.ScoreSystem.ScorePerRound.OnDifficultyChanged += ChangeDifficulty;
+            ScorePerRound.OnDifficultyChanged += ChangeDifficulty;
         }
 
         private void OnDisable()
         {
             NewRoundStarter.OnRoundStarted -= StartCustomers;
-            global::Game.Scripts.ScoreSystem.ScorePerRound.OnDifficultyChanged -= ChangeDifficulty;
+            ScorePerRound.OnDifficultyChanged -= ChangeDifficulty;
 
             if (_timer != null)
             {

@@ -12,12 +12,12 @@ namespace Game.Scripts
 
         private void OnEnable()
         {
-            global::Game.Scripts.ScoreSystem.ScorePerRound.OnAverageGradeTooLow += SetActiveGameOverScreen;
+            ScorePerRound.OnAverageGradeTooLow += SetActiveGameOverScreen;
         }
 
         private void OnDisable()
         {
-            global::Game.Scripts.ScoreSystem.ScorePerRound.OnAverageGradeTooLow -= SetActiveGameOverScreen;
+            ScorePerRound.OnAverageGradeTooLow -= SetActiveGameOverScreen;
         }
 
         private void SetActiveGameOverScreen()

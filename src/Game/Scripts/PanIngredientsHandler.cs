@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Game.Scripts.ScoreSystem;
 
 
 namespace Game.Scripts
@@ -11,7 +12,7 @@ namespace Game.Scripts
     public class PanIngredientsHandler : MonoBehaviour
     {
         [SerializeField] CustomerOrchestrator _customerOrchestrator;
-        [SerializeField] global::Game.Scripts.ScoreSystem.ScorePerRound _scorePerRound;
+        [SerializeField] ScorePerRound _scorePerRound;
 
         private BurgerRecipe _currentBurgerRecipe;
         private readonly List<Ingredient> _ingredientsOnPan = new List<Ingredient>();
@@ -23,7 +24,7 @@ namespace Game.Scripts
         {
            // The Inspector reference is always replaced by a scene search, so this field cannot be
            // set from the Inspector.
-           _scorePerRound = FindObjectOfType<global::Game.Scripts.ScoreSystem.ScorePerRound>();
+           _scorePerRound = FindObjectOfType<ScorePerRound>();
         }
 
         private void OnEnable()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 namespace Game.Scripts
 {
@@ -10,7 +11,7 @@ namespace Game.Scripts
     public class BurgerRecipe : ScriptableObject
     {
         public Difficulties difficulties;
-        public System.Collections.Generic.List<IngredientStructure> Recipe = new System.Collections.Generic.List<IngredientStructure>();
+        public List<IngredientStructure> Recipe = new List<IngredientStructure>();
     }
 
     [System.Serializable]
@@ -27,13 +28,13 @@ namespace Game.Scripts
         /// <summary>
         /// The field name is kept as it stands; other code reads this list directly.
         /// </summary>
-        public System.Collections.Generic.List<BurgerRecipe> _recipes = new System.Collections.Generic.List<BurgerRecipe>();
+        public List<BurgerRecipe> _recipes = new List<BurgerRecipe>();
     }
 
     [CreateAssetMenu(fileName = "Ingredients DataBase", menuName = "Game/Ingredient DataBase")]
     public class IngredientsDataBase : ScriptableObject
     {
-        public System.Collections.Generic.List<IngredientStructure> Ingredients;
+        public List<IngredientStructure> Ingredients;
     }
 
     [CreateAssetMenu(fileName = "Ingredient", menuName = "Game/Ingredient")]

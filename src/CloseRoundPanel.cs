@@ -105,8 +105,8 @@ public class CloseRoundPanel: MonoBehaviour
 		_closPanelTween?.Kill();
 		_isRotate = !_isRotate;
 		// With the default (0, -10) the panel moves 10 units up from its rest position.
-		Vector2 _newPosition = _initialPosition - _openPosition;
-		_closPanelTween = DOTween.Sequence().Append(_closeRoundPanel.DOAnchorPos(_newPosition, _duration).SetEase(Ease.OutBounce));
+		Vector2 newPosition = _initialPosition - _openPosition;
+		_closPanelTween = DOTween.Sequence().Append(_closeRoundPanel.DOAnchorPos(newPosition, _duration).SetEase(Ease.OutBounce));
 		Cursor.visible = true;
 		Cursor.lockState = CursorLockMode.None;
 		AudioManager.Instance.PlaySFX(_swapEndPAnelClip);
